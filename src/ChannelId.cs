@@ -1,0 +1,4 @@
+public enum ChannelId
+{
+    LangMan = 100,
+}
