@@ -20,9 +20,7 @@ public static class Program
         Directory.CreateDirectory(dataPath);
         EngineHost.PersistentDataPath = dataPath;
 
-        UILabel[] labels = null;
-        EngineHost.RegisterScene(0, "0_Entrance_Scene", () => labels = BuildEntranceScene());
-        EngineHost.RegisterScene(1, LOGIN_SCENE_NAME, () => { });
+        RegisterScenes();
 
         bool loginSceneLoaded = false;
         EngineHost.SceneLoaded = (index, name) =>
@@ -55,12 +53,12 @@ public static class Program
             EngineHost.Frame((float)(now - last));
             last = now;
 
-            for (int i = 0; labels != null && i < labels.Length; ++i)
+            for (int i = 0; Labels != null && i < Labels.Length; ++i)
             {
-                if (labels[i] && labels[i].text != shown[i])
+                if (Labels[i] && Labels[i].text != shown[i])
                 {
-                    shown[i] = labels[i].text;
-                    Console.WriteLine("[screen] " + labels[i].name + ": " + shown[i]);
+                    shown[i] = Labels[i].text;
+                    Console.WriteLine("[screen] " + Labels[i].name + ": " + shown[i]);
                 }
             }
 
@@ -80,6 +78,17 @@ public static class Program
             Thread.Sleep(15);
         }
         Console.WriteLine("[host] Application.Quit");
+    }
+
+    /// <summary>
+    /// The loading screen's tooltip, current version and latest version labels.
+    /// </summary>
+    public static UILabel[] Labels;
+
+    public static void RegisterScenes()
+    {
+        EngineHost.RegisterScene(0, "0_Entrance_Scene", () => Labels = BuildEntranceScene());
+        EngineHost.RegisterScene(1, LOGIN_SCENE_NAME, () => { });
     }
 
     /// <summary>
