@@ -24,17 +24,17 @@ namespace UnityEngine
 
         public Camera camera
         {
-            get { return GetComponent<Camera>(); }
+            get { return _gameObject.camera; }
         }
 
         public Collider collider
         {
-            get { return GetComponent<Collider>(); }
+            get { return _gameObject.collider; }
         }
 
         public Animation animation
         {
-            get { return GetComponent<Animation>(); }
+            get { return _gameObject.animation; }
         }
 
         public T GetComponent<T>()
