@@ -164,7 +164,9 @@ public class NativeOsCallbacks : MonoBehaviour
     {
         Dictionary<string, object> jsonData = Json.Deserialize(json) as Dictionary<string, object>;
         code = (int)(long)jsonData["code"];
-        data = jsonData["data"] as Dictionary<string, object>;
+        object dataValue;
+        jsonData.TryGetValue("data", out dataValue);
+        data = dataValue as Dictionary<string, object>;
         msg = data != null ? data["msg"] as string : string.Empty;
     }
 }
