@@ -75,6 +75,14 @@ namespace UnityEngine
             if (!more)
             {
                 _done = true;
+                // A coroutine that waits on this one goes on in the same frame.
+                foreach (var waiting in Engine.Coroutines.ToArray())
+                {
+                    if (!waiting._done && waiting._waitFor == this && waiting._yieldFrame < Engine.FrameCount)
+                    {
+                        waiting._Step();
+                    }
+                }
                 return;
             }
             _waitFor = _routine.Current;
