@@ -17,18 +17,20 @@ public static class Harness
 {
     public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-client-tests-" + Environment.ProcessId);
     private static readonly StringWriter _log = new StringWriter();
+    // Its writes lock the writer itself, so Log reads under the same lock.
+    private static readonly TextWriter _writer = TextWriter.Synchronized(_log);
 
     [ModuleInitializer]
     internal static void Initialize()
     {
         Directory.CreateDirectory(DataPath);
         EngineHost.PersistentDataPath = DataPath;
-        Console.SetOut(TextWriter.Synchronized(_log));
+        Console.SetOut(_writer);
     }
 
     public static string Log
     {
-        get { lock (_log) { return _log.ToString(); } }
+        get { lock (_writer) { return _log.ToString(); } }
     }
 
     /// <summary>
@@ -52,7 +54,7 @@ public static class Harness
             Directory.CreateDirectory(DataPath);
             EngineHost.Reset();
         }
-        lock (_log) { _log.GetStringBuilder().Clear(); }
+        lock (_writer) { _log.GetStringBuilder().Clear(); }
     }
 
     public static Server StartServer(Action<ServerSettings> change = null)
