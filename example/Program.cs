@@ -97,7 +97,10 @@ public static class Program
     /// </summary>
     private static UILabel[] BuildEntranceScene()
     {
-        new GameObject("SceneControl").AddComponent<GameEntranceController>();
+        var sceneControl = new GameObject("SceneControl");
+        sceneControl.SetActive(false);
+        sceneControl.AddComponent<GameEntranceController>().UiFont = new Font();
+        sceneControl.SetActive(true);
 
         var screen = new GameObject("Initialization");
         var controller = screen.AddComponent<InitializationController>();
