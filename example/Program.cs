@@ -17,7 +17,6 @@ public static class Program
     {
         EngineHost.SetScreen(960, 640);
         var dataPath = Path.GetFullPath(Environment.GetEnvironmentVariable("EXAMPLE_DATA_PATH") ?? "example/data");
-        Directory.CreateDirectory(dataPath);
         EngineHost.PersistentDataPath = dataPath;
 
         RegisterScenes();

@@ -39,6 +39,11 @@ public static class Harness
     /// </summary>
     public static void ResetWorld(bool keepData = false)
     {
+        if (!keepData)
+        {
+            Directory.Delete(DataPath, true);
+            Directory.CreateDirectory(DataPath);
+        }
         EngineHost.Reset();
         AndroidDevice.Reset();
         Singleton<ChannelSdkInterface>.Release();
@@ -48,12 +53,6 @@ public static class Harness
         Singleton<InputSystem>.Release();
         Singleton<QualitySystem>.Release();
         Singleton<ConfigSystem>.Release();
-        if (!keepData)
-        {
-            Directory.Delete(DataPath, true);
-            Directory.CreateDirectory(DataPath);
-            EngineHost.Reset();
-        }
         lock (_writer) { _log.GetStringBuilder().Clear(); }
     }
 

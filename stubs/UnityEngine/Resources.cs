@@ -18,11 +18,6 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static Object Load(string path)
-        {
-            return _Load(path, typeof(Object));
-        }
-
         public static T Load<T>(string path) where T : Object
         {
             return (T)_Load(path, typeof(T));
