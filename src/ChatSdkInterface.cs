@@ -154,10 +154,10 @@ public static class ChatSdkInterface
     private static void SendAudio(string name, int level)
     {
 
+        CoroutineId++;
         var str = level + "," + name + "," + CoroutineId;
         curAudioMessage.PutExtraData(System.Text.Encoding.UTF8.GetBytes(str));
         
-        CoroutineId++;
         SendMsg(curAudioMessage);
     }
 

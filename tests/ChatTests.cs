@@ -104,6 +104,20 @@ public class ChatTests
     }
 
     [Fact]
+    public void ATextAndThenAVoiceMessageGoOutWithDifferentIds()
+    {
+        LogIn();
+        ChatSdkInterface.SendText("100", "me", 3, "hello");
+        ChatSdkInterface.StartRecord("100", "me", 3);
+        Harness.Frames(1, 2.5f);
+        ChatSdkInterface.FinishRecord();
+        var text = Next().Split(',');
+        var audio = Next().Split(',');
+        Assert.Equal(new[] { "text", "audio" }, new[] { text[0], audio[0] });
+        Assert.NotEqual(text[4], audio[4]);
+    }
+
+    [Fact]
     public void AnUnacknowledgedMessageIsResentAfterSevenSecondsAndDroppedAfterSixty()
     {
         LogIn();
