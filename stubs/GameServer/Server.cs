@@ -117,7 +117,7 @@ namespace GameServer
                         { "agreement_url", _baseUrl + "agreement_1.txt" },
                         { "ann_url", _baseUrl + "announcement.txt" },
                         { "login_base_url", _baseUrl },
-                        { "pc_base_url", _baseUrl },
+                        { "pc_base_url", _baseUrl.TrimEnd('/') },
                     });
                 case "login.php":
                     return _Json(new Dictionary<string, object>

@@ -27,7 +27,14 @@ namespace UnityEngine
         public float radius = 0.5f;
         public float speed = 3.5f;
         public float stoppingDistance;
-        public Vector3 destination;
+        private Vector3? _destination;
+
+        /// <summary>The agent's own position until a destination has been set.</summary>
+        public Vector3 destination
+        {
+            get { return _destination ?? transform.position; }
+            set { _destination = value; }
+        }
 
         public void Stop()
         {
