@@ -126,13 +126,15 @@ public class ChannelSdkTests
         Harness.Frames(2);
         Assert.Equal(1, result);
 
-        NativeOs.startImmediatePushMessage("a", "b", "c", 1);
-        NativeOs.startRegularPushMessage("d", "e", "f", 8, 30, 1440, 2);
-        Assert.Contains("startRegularPushMSG(d, e, f, 8, 30, 1440, 2, com.lorrerel.lme.dev.RawSDK)", Harness.Log);
+        Game.Instance.luaState.DoString(@"luanet.load_assembly('Assembly-CSharp')
+            local NativeOs = luanet.import_type('NativeOs')
+            NativeOs.startImmediatePushMessage('a', 'b', 'c', 1)
+            NativeOs.startRegularPushMessage('体力', '体力已满', '龙门镖局', 8, 30, 1440, 2)");
+        Assert.Contains("startRegularPushMSG(体力, 体力已满, 龙门镖局, 8, 30, 1440, 2, com.lorrerel.lme.dev.RawSDK)", Harness.Log);
         NativeOs.cancelPushMessage(-1);
         Assert.DoesNotContain("cancelPushMSG", Harness.Log);
         NativeOs.cancelPushMessage(1);
         Assert.Equal(new[] { 2 }, AndroidDevice.Notifications.Keys);
-        Assert.Equal("d: e (f) at 08:30 every 1440", AndroidDevice.Notifications[2]);
+        Assert.Equal("体力: 体力已满 (龙门镖局) at 08:30 every 1440", AndroidDevice.Notifications[2]);
     }
 }

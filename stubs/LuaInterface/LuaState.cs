@@ -7,6 +7,7 @@ namespace LuaInterface
     {
         public LuaState()
         {
+            State.Encoding = System.Text.Encoding.UTF8;
             // The C library's print writes to the C stdout; this one joins its arguments as Lua's does.
             RegisterFunction("print", typeof(UnityEngine.Debug).GetMethod("Log", new[] { typeof(object) }));
             DoString(@"
