@@ -13,8 +13,8 @@ public class NetworkSystem : Singleton<NetworkSystem>
     private const int PAUSE_TIMEOUT_SECONDS = 300;
 
     /// <summary>
-    /// Both receive buffers use this size. One incoming chunk can fill the temporary buffer
-    /// completely.
+    /// Both receive buffers start with this size. One incoming chunk can fill the temporary buffer
+    /// completely, and the shared buffer grows when a chunk does not fit behind the buffered bytes.
     /// </summary>
     private const int _receiveBufferSize = 512 * 1024;  // 512k
 
@@ -95,11 +95,12 @@ public class NetworkSystem : Singleton<NetworkSystem>
 
     /// <summary>
     /// Runs on the main thread. The socket callbacks only set flags, and the Lua callbacks and
-    /// message dispatch happen here.
+    /// message dispatch happen here. A failed first connect sets Disconnected, which starts the
+    /// reconnect here too.
     /// </summary>
     public void Update()
     {
-        if (!Connected)
+        if (!Connected && !Disconnected)
         {
             return;
         }
@@ -156,7 +157,7 @@ public class NetworkSystem : Singleton<NetworkSystem>
         {
             // Resends the last message that needed a response if the send failed or no reply came
             // before the drop.
-            if (_sendFailed || !_responsed)
+            if (_lastSendMessage != null && (_sendFailed || !_responsed))
             {
                 _lastSendTime = DateTime.Now;
                 _responsed = false;
@@ -195,6 +196,11 @@ public class NetworkSystem : Singleton<NetworkSystem>
         IPAddress address = IPAddress.Parse(ip);
         IPEndPoint endPoint = new IPEndPoint(address, port);
         _socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        // Bytes of the link before this one, such as a message cut off by the drop, are dropped.
+        lock (_receiveLock)
+        {
+            _receiveBufferUsedSize = 0;
+        }
         _connectEvent.RemoteEndPoint = endPoint;
         _connectEvent.UserToken = _socket;
 
@@ -209,6 +215,7 @@ public class NetworkSystem : Singleton<NetworkSystem>
         else
         {
             _SocketConnectCompleted(null, _connectEvent);
+            _connectDone.Reset();
         }
 
         if (!Connected)
@@ -224,7 +231,7 @@ public class NetworkSystem : Singleton<NetworkSystem>
 
     public bool DisconnectFromHost()
     {
-        if (_socket.Connected)
+        if (_socket != null)
         {
             _socket.Close();
         }
@@ -359,10 +366,11 @@ public class NetworkSystem : Singleton<NetworkSystem>
         if (e.SocketError == SocketError.Success)
         {
             // Zero bytes means the peer closed the connection. No further receive is posted in
-            // that case.
+            // that case, and the link counts as lost.
             if (e.BytesTransferred == 0)
             {
                 DebugEx.LogDebug("receive 0 byte, disconnect!");
+                Disconnected = true;
             }
             else
             {
@@ -384,12 +392,11 @@ public class NetworkSystem : Singleton<NetworkSystem>
     {
         lock (_receiveLock)
         {
-            // If the chunk would overflow the buffer it is dropped whole, and the bytes already
-            // buffered are kept.
-            if (_receiveBufferUsedSize + size > _receiveBufferSize)
+            // If the chunk would overflow the buffer, the buffer grows to hold it behind the bytes
+            // already buffered.
+            if (_receiveBufferUsedSize + size > _receiveBuffer.Length)
             {
-                DebugEx.LogWarning("Receive buffer full!");
-                return;
+                Array.Resize(ref _receiveBuffer, _receiveBufferUsedSize + size);
             }
 
             Array.Copy(buffer, 0, _receiveBuffer, _receiveBufferUsedSize, size);
@@ -474,6 +481,7 @@ public class NetworkSystem : Singleton<NetworkSystem>
         if (!pending)
         {
             _SocketSendCompleted(null, _sendEvent);
+            _sendDone.Reset();
         }
         else
         {
@@ -508,10 +516,10 @@ public class NetworkSystem : Singleton<NetworkSystem>
         MessageHeader header = new MessageHeader();
         header.length = BitConverter.ToUInt16(buffer, offset);
         header.type = BitConverter.ToUInt16(buffer, offset + 2);
-        header.srcID = BitConverter.ToUInt16(buffer, offset + 4);
-        header.dstID = BitConverter.ToUInt16(buffer, offset + 8);
-        header.sequence = BitConverter.ToUInt16(buffer, offset + 12);
-        header.checksum = BitConverter.ToUInt16(buffer, offset + 16);
+        header.srcID = BitConverter.ToUInt32(buffer, offset + 4);
+        header.dstID = BitConverter.ToUInt32(buffer, offset + 8);
+        header.sequence = BitConverter.ToUInt32(buffer, offset + 12);
+        header.checksum = BitConverter.ToUInt32(buffer, offset + 16);
         return header;
     }
 
