@@ -40,7 +40,7 @@ public class HttpDownloader : IDisposable
         string fullUrl = baseUrl + relativeFilePathName + "?V="+ version;
 
         int retry = 0;
-        // Makes at most two attempts, with a one-second wait after each one that does not finish.
+        // Makes at most two attempts, with a one-second wait after each one that fails.
         while (retry < MAX_RETRY_NUMBER)
         {
             if (_www != null)
@@ -60,9 +60,8 @@ public class HttpDownloader : IDisposable
 			
 			yield return _www;
 
-            // The loop ends on the first request that finishes. IsDone also requires error to be
-            // null.
-            if (_www.isDone)
+            // The loop ends on the first request that finishes without error.
+            if (IsDone)
             {
                 break;
             }
@@ -75,7 +74,7 @@ public class HttpDownloader : IDisposable
         }
 
         // After a failure _www is null, so Progress reads 0 and IsDone reads false.
-        if (!_www.isDone)
+        if (!IsDone)
         {
             DebugEx.LogError("Failed to download " + relativeFilePathName);
 

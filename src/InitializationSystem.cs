@@ -358,20 +358,22 @@ public class InitializationSystem : Singleton<InitializationSystem>
                 yield return Game.Instance.StartCoroutine(hd.Download(null, AgreementUrl, null, string.Empty));
 
 
+                // Only a downloaded agreement is cached and counts as new, so a failed download is
+                // tried again on the next start.
                 if (hd.IsDone)
                 {
                     AgreementContent = hd.GetDataAsText();
+
+                    using (var sw = new System.IO.StreamWriter(agreementFilePathName))
+                    {
+                        sw.Write(AgreementContent);
+                    }
+
+                    IsNewAgreement = true;
                 }
 
                 --_downloadingCount;
             }
-
-            using (var sw = new System.IO.StreamWriter(agreementFilePathName))
-            {
-                sw.Write(AgreementContent);
-            }
-
-            IsNewAgreement = true;
         }
     }
 
@@ -403,8 +405,8 @@ public class InitializationSystem : Singleton<InitializationSystem>
 
     /// <summary>
     /// Waits with no timeout for the channel SDK login, then posts the SDK identity to login.php.
-    /// The raw reply is handed on through L2U.ServersJson. A failed request leaves IsInitializing
-    /// unchanged.
+    /// The raw reply is handed on through L2U.ServersJson. A failed request clears IsInitializing,
+    /// as an empty reply does.
     /// </summary>
     private IEnumerator _Login()
     {
@@ -445,6 +447,10 @@ public class InitializationSystem : Singleton<InitializationSystem>
                     IsInitializing = false;
                     DebugEx.LogError("Failed to access login result!");
                 }
+            }
+            else
+            {
+                IsInitializing = false;
             }
 
             --_downloadingCount;

@@ -39,6 +39,23 @@ public class HttpDownloaderTests
     }
 
     [Fact]
+    public void AFailedRequestIsTriedOnceMoreASecondLater()
+    {
+        Harness.ResetWorld();
+        var root = Path.Combine(Harness.DataPath, "www");
+        Directory.CreateDirectory(Path.Combine(root, "res", "U"));
+        using (Harness.StartServer(settings => settings.Root = root))
+        {
+            var downloader = new HttpDownloader();
+            new GameObject("host").AddComponent<SelfRotation>().StartCoroutine(downloader.Download("http://127.0.0.1:18080", "late.txt", null, "1"));
+            Assert.True(Harness.RunUntil(() => Harness.Log.Contains("GET /late.txt?V=1 -> 404"), 0.01f));
+            File.WriteAllText(Path.Combine(root, "late.txt"), "late");
+            Assert.True(Harness.RunUntil(() => downloader.IsDone, 0.1f, 5));
+            Assert.Equal("late", downloader.GetDataAsText());
+        }
+    }
+
+    [Fact]
     public void NotFoundOrRefusedGivesNoData()
     {
         Harness.ResetWorld();

@@ -108,6 +108,23 @@ public class StartupTests
     public void TheAgreementIsCachedUnderItsFileNameAndTheAnnouncementDownloaded()
     {
         Harness.ResetWorld();
+        // A start whose agreement download fails caches nothing, so the next one downloads it.
+        var www = new ServerSettings().Root;
+        var root = Path.Combine(Harness.DataPath, "www");
+        foreach (var file in Directory.GetFiles(www, "*", SearchOption.AllDirectories))
+        {
+            var copy = Path.Combine(root, Path.GetRelativePath(www, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        File.Delete(Path.Combine(root, "agreement_1.txt"));
+        using (Harness.StartServer(settings => settings.Root = root))
+        {
+            Assert.True(Harness.StartGame());
+            Assert.False(Init.IsNewAgreement);
+        }
+
+        Harness.ResetWorld(true);
         using (Harness.StartServer())
         {
             Assert.True(Harness.StartGame());
@@ -134,6 +151,17 @@ public class StartupTests
         Assert.Equal("player1", Singleton<ChannelSdkInterface>.Instance().SdkUId);
         Assert.Contains("\"channel_uid\":\"player1\"", L2U.ServersJson);
         Assert.Contains("\"port\":18081", L2U.ServersJson);
+
+        // A login request that gets no answer stops start-up.
+        Harness.ResetWorld(true);
+        using (Harness.StartServer())
+        {
+            Assert.True(Harness.StartGame(() => Harness.Log.Contains("currentActivity.Login(")));
+        }
+        Assert.True(Harness.RunUntil(() => Init.CurrentTooltip == "正在初始化(e)" || Init.IsDone));
+        Assert.Contains("Failed to download login.php", Harness.Log);
+        Assert.False(Init.IsDone);
+        Assert.False(Harness.InLoginScene());
     }
 
     [Fact]
