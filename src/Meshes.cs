@@ -76,9 +76,9 @@ public class Meshes : MonoBehaviour
     }
 
     /// <summary>
-    /// The first call builds the backup of original material arrays, and it only fills while
-    /// enabling. Disabling restores by index i, so the renderer lists must keep the same order and
-    /// count between calls.
+    /// The first call builds the backup of original material arrays, one entry per renderer.
+    /// Disabling restores by index i, so the renderer lists must keep the same order and count
+    /// between calls.
     /// </summary>
     private void _SetOutlineEnabled(List<Renderer> renderers, bool enabled, Color color, float width, ref List<Material[]> originalMaterials, ref Material newMaterial)
     {
@@ -92,15 +92,15 @@ public class Meshes : MonoBehaviour
         for (int i = 0; i < renderers.Count; i++)
         {
             Renderer renderer = renderers[i];
+            if (needBackup)
+            {
+                originalMaterials.Add(renderer.materials);
+            }
+
             if (renderer.materials.Length > 0)
             {
                 if (enabled)
                 {
-                    if (needBackup)
-                    {
-                        originalMaterials.Add(renderer.materials);
-                    }
-
                     // add new material
                     Material[] newMaterials = new Material[renderer.materials.Length + 1];
                     if (newMaterial == null)

@@ -28,7 +28,7 @@ public class RealtimeShadowingLightEx : MonoBehaviour
     private void Update()
     {
         // 低模式不使用实时光源
-        if (_light.shadows == LightShadows.None && _lastQualityLevel != QualitySystem.Instance().CurrentQualityLevel)
+        if (_light.shadows != LightShadows.None && _lastQualityLevel != QualitySystem.Instance().CurrentQualityLevel)
         {
             _lastQualityLevel = QualitySystem.Instance().CurrentQualityLevel;
             _light.enabled = (_lastQualityLevel != QualityLevel.Low);

@@ -9,8 +9,8 @@ public class ScriptsFromFile : MonoBehaviour
 	void Start()
 	{
 		LuaState lua = new LuaState();
-        // ASCII encoding turns any non-ASCII character in the asset into '?' before running.
-        lua.DoString(Encoding.ASCII.GetBytes(scriptFile.text));
+        lua.DoString(Encoding.UTF8.GetBytes(scriptFile.text));
+		lua.Dispose();
 	}
 
 	void Update()

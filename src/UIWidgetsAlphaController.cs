@@ -37,10 +37,14 @@ public class UIWidgetsAlphaController : MonoBehaviour
 
     public void Refresh()
     {
+        // Gives every tracked widget its original alpha back before the lists are rebuilt from this
+        // object and its children, so their current alphas are the originals again.
+        for (int i = 0; i < _widgets.Count; ++i)
+        {
+            _widgets[i].alpha = _originalAlphas[i];
+        }
         _widgets.Clear();
         _originalAlphas.Clear();
-        // Rebuilds the lists from this object and its children, taking their current alphas as the
-        // new originals.
         Awake();
     }
 

@@ -115,6 +115,8 @@ public class EffectComponentTests
         body.sharedMaterial = new Material(Shader.Find("Body"));
         var extra = new GameObject().AddComponent<Renderer>();
         extra.sharedMaterial = new Material(Shader.Find("Extra"));
+        // A renderer with no materials takes its place in the outline's backup too.
+        meshes.Renderers.Add(new GameObject().AddComponent<Renderer>());
         meshes.Renderers.Add(body);
         meshes.ExtraRenderers.Add(extra);
         go.SetActive(true);
@@ -125,6 +127,8 @@ public class EffectComponentTests
 
         var red = new Color(1, 0, 0, 1);
         var original = body.material;
+        meshes.SetOutlineEnabled(false, red);
+        Assert.Equal(new[] { original }, body.materials);
         meshes.SetOutlineEnabled(true, red);
         var outline = body.materials[0];
         Assert.Equal(new[] { outline, original }, body.materials);
@@ -153,6 +157,7 @@ public class EffectComponentTests
 
         var source = new GameObject().AddComponent<Light>();
         source.intensity = 2;
+        source.shadows = LightShadows.Soft;
         var exGo = new GameObject();
         exGo.SetActive(false);
         var ex = exGo.AddComponent<Light>();

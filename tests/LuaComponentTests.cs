@@ -12,10 +12,10 @@ public class LuaComponentTests
         Harness.ResetWorld();
         var go = new GameObject("lua");
         go.AddComponent<CallLuaFunction>();
-        go.AddComponent<ScriptsFromFile>().scriptFile = new TextAsset("print('from file', 6 * 7)");
+        go.AddComponent<ScriptsFromFile>().scriptFile = new TextAsset("print('from file', 6 * 7, '文件')");
         Harness.Frames(1);
         Assert.Contains("I called a lua function!\n42\n", Harness.Log);
-        Assert.Contains("from file\t42\n", Harness.Log);
+        Assert.Contains("from file\t42\t文件\n", Harness.Log);
     }
 
     [Fact]

@@ -56,11 +56,13 @@ public class UiComponentTests
         Assert.Equal(0.4f, sprite.alpha, 5);
         Assert.Equal(0.5f, label.alpha);
         Assert.Equal(0.3f, texture.alpha, 5);
+        // Refresh gives the widgets their own alphas back: the prefab's is no longer tracked.
         controller.Refresh();
         controller.Alpha = 1;
         Harness.Frames(1);
-        Assert.Equal(0.5f, label.alpha);
-        Assert.Equal(0.3f, texture.alpha, 5);
+        Assert.Equal(0.8f, sprite.alpha, 5);
+        Assert.Equal(1f, label.alpha);
+        Assert.Equal(0.6f, texture.alpha, 5);
     }
 
     [Fact]
