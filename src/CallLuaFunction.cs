@@ -21,6 +21,7 @@ public class CallLuaFunction : MonoBehaviour
 		// Arguments go in an array; luaFunc returns one value, so results[0] holds 42.
 		object[] results = func.Call(new object[] { "I called a lua function!" } );
 		print(results[0]);
+		lua.Dispose();
 	}
 
 	void Update()

@@ -318,38 +318,38 @@ public class ChannelSdkInterfaceBase<T> : Singleton<T> where T : class, new()
 	protected void _CallSdkApi(string apiName, params object[] args)
 	{
 		DebugEx.LogDebug("Calling Android method: " + apiName);
-		var jo = _GetCurrentAndroidJavaObject();
 		// Invokes a method by name on the current Unity activity; the name and argument list must
 		// match the Java method exactly.
-		jo.Call(apiName, args);
+		using (var jo = _GetCurrentAndroidJavaObject())
+			jo.Call(apiName, args);
 	}
 
 	protected bool _CallSdkApiReturnBool(string apiName, params object[] args)
 	{
 		DebugEx.LogDebug("Calling Android method: " + apiName);
-		var jo = _GetCurrentAndroidJavaObject();
-		return jo.Call<bool>(apiName, args);
+		using (var jo = _GetCurrentAndroidJavaObject())
+			return jo.Call<bool>(apiName, args);
 	}
 
 	protected int _CallSdkApiReturnInt(string apiName, params object[] args)
 	{
 		DebugEx.LogDebug("Calling Android method: " + apiName);
-		var jo = _GetCurrentAndroidJavaObject();
-		return jo.Call<int>(apiName, args);
+		using (var jo = _GetCurrentAndroidJavaObject())
+			return jo.Call<int>(apiName, args);
 	}
 
 	protected string _CallSdkApiReturnString(string apiName, params object[] args)
 	{
 		DebugEx.LogDebug("Calling Android method: " + apiName);
-		var jo = _GetCurrentAndroidJavaObject();
-		return jo.Call<string>(apiName, args);
+		using (var jo = _GetCurrentAndroidJavaObject())
+			return jo.Call<string>(apiName, args);
 	}
 
 	AndroidJavaObject _GetCurrentAndroidJavaObject()
 	{
 		// Looks up the activity on each call rather than caching it.
-		var jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		return jc.GetStatic<AndroidJavaObject>("currentActivity");
+		using (var jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+			return jc.GetStatic<AndroidJavaObject>("currentActivity");
 	}
 	#endregion
 }

@@ -216,9 +216,9 @@ public static class ChatSdkInterface
     {
         string result;
         string type;
-        // Defaults to "," so a message without extra data still yields the same number of
-        // comma-separated fields.
-        string extra = ",";
+        // Defaults to ",," so a message without extra data still yields the same number of
+        // comma-separated fields as the "level,name,id" that SendText and SendAudio put there.
+        string extra = ",,";
         string voiceInfo;
         var v = newMessages.Dequeue();
         if (v.Media.Duration > 0)

@@ -19,14 +19,14 @@ public class UIButtonEx : MonoBehaviour
         get
         {
             // The button counts as enabled only if this component is enabled and a collider is
-            // enabled. The 3D collider is checked first, then the 2D one. With no collider the
-            // result is false.
+            // enabled. The 3D collider is checked first, then the 2D one. With no collider of
+            // either kind, the component's own enabled state decides, as the setter toggles it.
             if (!enabled)
                 return false;
             if (collider != null && collider.enabled)
                 return true;
             Collider2D c2d = GetComponent<Collider2D>();
-            return c2d != null && c2d.enabled;
+            return c2d != null ? c2d.enabled : collider == null;
         }
         set
         {
