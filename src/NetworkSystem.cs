@@ -363,6 +363,9 @@ public class NetworkSystem : Singleton<NetworkSystem>
 
     private void _SocketReceiveCompleted(object sender, SocketAsyncEventArgs e)
     {
+        // A receive left on the old socket's args after a reconnect no longer touches the link.
+        if (e != _receiveEvent)
+            return;
         if (e.SocketError == SocketError.Success)
         {
             // Zero bytes means the peer closed the connection. No further receive is posted in
