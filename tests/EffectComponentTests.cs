@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Job 25: the effect and 3D components, each on a GameObject that holds it while frames run.
+/// The effect and 3D components, each on a GameObject that holds it while frames run.
 /// </summary>
 public class EffectComponentTests
 {

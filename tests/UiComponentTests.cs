@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Job 24: the UI components, each on a GameObject that holds it while frames run.
+/// The UI components, each on a GameObject that holds it while frames run.
 /// </summary>
 public class UiComponentTests
 {
