@@ -9,7 +9,7 @@ public class ConfigSystem : Singleton<ConfigSystem>
     public ConfigSystem()
     {
         // This count must stay in step with both the type table and ConfigItem.
-        DebugEx.Assert(_configItemDataTypes.Length == 5);
+        DebugEx.Assert(_configItemDataTypes.Length == (int)ConfigItem.Count);
     }
     #region Public Interfaces
     public bool GetBool(ConfigItem configItem, bool defaultValue = false)

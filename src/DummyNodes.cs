@@ -5,5 +5,5 @@ public class DummyNodes : MonoBehaviour
 	/// <summary>
 	/// Eight slots indexed by DummyNodeTypes values. A binder on an empty slot never moves.
 	/// </summary>
-	public GameObject[] StaticDummyNodes = new GameObject[8];
+	public GameObject[] StaticDummyNodes = new GameObject[(int)DummyNodeTypes.Count];
 }

@@ -16,7 +16,7 @@ public class NetworkSystem : Singleton<NetworkSystem>
     /// Both receive buffers start with this size. One incoming chunk can fill the temporary buffer
     /// completely, and the shared buffer grows when a chunk does not fit behind the buffered bytes.
     /// </summary>
-    private const int _receiveBufferSize = 512 * 1024;  // 512k
+    private const int _receiveBufferSize = NetworkDef.BUF_SIZE;
 
     public int SelectedServerId { get; set; }
     public bool Connected { get; private set; }
@@ -109,7 +109,7 @@ public class NetworkSystem : Singleton<NetworkSystem>
 
         // If a reply has been awaited for more than 10 seconds, the link counts as lost and a
         // reconnect is started.
-        if (!_responsed && span.TotalSeconds > 10)
+        if (!_responsed && span.TotalSeconds > NetworkDef.RESPONSE_EXPIRE_SECONDS)
         {
             _lastSendTime = DateTime.Now;
             Disconnected = true;
@@ -144,7 +144,7 @@ public class NetworkSystem : Singleton<NetworkSystem>
             if (Connected)
                 break;
 
-            yield return new WaitForSeconds(10);
+            yield return new WaitForSeconds(NetworkDef.RECONNECT_INTERVAL_SECONDS);
 
             TimeSpan span = DateTime.Now - _lastPauseTime;
             if (span.TotalSeconds > TIMEOUT_SECONDS)
@@ -260,8 +260,7 @@ public class NetworkSystem : Singleton<NetworkSystem>
 
         DisconnectFromHost();
 
-        bool res = _ConnectToHost(_ip, _port);
-        if(res)
+        if(_ConnectToHost(_ip, _port))
         {
             Register();
         }
@@ -271,7 +270,7 @@ public class NetworkSystem : Singleton<NetworkSystem>
     {
         MessageHeader registerMessage = new MessageHeader();
         // The register message is a bare 20-byte header with no payload.
-        registerMessage.length = 20;
+        registerMessage.length = NetworkDef.HDR_SIZE;
         registerMessage.type = 1100;
         registerMessage.dstID = (uint)SelectedServerId;
         byte[] bytes = _ConstructHeaderBytes(registerMessage);
@@ -285,7 +284,7 @@ public class NetworkSystem : Singleton<NetworkSystem>
 
         // The total length is stored as a ushort, so the 20-byte header plus the payload must fit
         // within 65535 bytes.
-        int messageLength = 20 + data.Length;
+        int messageLength = NetworkDef.HDR_SIZE + data.Length;
         MessageHeader header = new MessageHeader();
         header.length = (ushort)messageLength;
         header.type = (ushort)protocolType;
@@ -296,7 +295,7 @@ public class NetworkSystem : Singleton<NetworkSystem>
 
         byte[] array = new byte[messageLength];
         headerbytes.CopyTo(array, 0);
-        data.CopyTo(array, 20);
+        data.CopyTo(array, NetworkDef.HDR_SIZE);
 
         // Only messages that need a response are kept for resending and arm the 10-second reply
         // timeout.
@@ -419,10 +418,10 @@ public class NetworkSystem : Singleton<NetworkSystem>
             while (offset < _receiveBufferUsedSize)
             {
                 int remaining = _receiveBufferUsedSize - offset;
-                ushort length = remaining >= 2 ? BitConverter.ToUInt16(_receiveBuffer, offset) : (ushort)0;
+                ushort length = remaining >= NetworkDef.HDR_LENGTH_SIZE ? BitConverter.ToUInt16(_receiveBuffer, offset) : (ushort)0;
                 // A length below 20 cannot hold a header, so the stream is treated as out of sync
                 // and the connection is dropped.
-                if (remaining >= 2 && length < 20)
+                if (remaining >= NetworkDef.HDR_LENGTH_SIZE && length < NetworkDef.HDR_SIZE)
                 {
                     DebugEx.LogWarning("Invalid message length: " + length);
                     _receiveBufferUsedSize = 0;
@@ -432,7 +431,7 @@ public class NetworkSystem : Singleton<NetworkSystem>
                 }
                 // A partial message is moved to the front of the buffer so the bytes still to come
                 // land right after it.
-                if (remaining < 2 || remaining < length)
+                if (remaining < NetworkDef.HDR_LENGTH_SIZE || remaining < length)
                 {
                     Array.Copy(_receiveBuffer, offset, _receiveBuffer, 0, _receiveBufferUsedSize - offset);
                     _receiveBufferUsedSize = _receiveBufferUsedSize - offset;
@@ -448,7 +447,7 @@ public class NetworkSystem : Singleton<NetworkSystem>
 
                 // Lua receives the whole buffer plus the payload's offset and length, not a copy
                 // of the payload.
-                _processMsgFunc.Call(new object[] { header.type, _receiveBuffer, offset + 20, header.length - 20 });
+                _processMsgFunc.Call(new object[] { header.type, _receiveBuffer, offset + NetworkDef.HDR_SIZE, header.length - NetworkDef.HDR_SIZE });
 
                 offset += length;
             }
@@ -498,31 +497,25 @@ public class NetworkSystem : Singleton<NetworkSystem>
     /// </summary>
     private byte[] _ConstructHeaderBytes(MessageHeader header)
     {
-        byte[] b1 = BitConverter.GetBytes(header.length);
-        byte[] b2 = BitConverter.GetBytes(header.type);
-        byte[] b3 = BitConverter.GetBytes(header.srcID);
-        byte[] b4 = BitConverter.GetBytes(header.dstID);
-        byte[] b5 = BitConverter.GetBytes(header.sequence);
-        byte[] b6 = BitConverter.GetBytes(header.checksum);
         byte[] bytes = new byte[sizeof(ushort) + sizeof(ushort) + sizeof(uint) + sizeof(uint) + sizeof(uint) + sizeof(uint)];
-        b1.CopyTo(bytes, 0);
-        b2.CopyTo(bytes, 2);
-        b3.CopyTo(bytes, 4);
-        b4.CopyTo(bytes, 8);
-        b5.CopyTo(bytes, 12);
-        b6.CopyTo(bytes, 16);
+        BitConverter.GetBytes(header.length).CopyTo(bytes, NetworkDef.HDR_LENGTH_OFFSET);
+        BitConverter.GetBytes(header.type).CopyTo(bytes, NetworkDef.HDR_TYPE_OFFSET);
+        BitConverter.GetBytes(header.srcID).CopyTo(bytes, NetworkDef.HDR_SRC_ID_OFFSET);
+        BitConverter.GetBytes(header.dstID).CopyTo(bytes, NetworkDef.HDR_DST_ID_OFFSET);
+        BitConverter.GetBytes(header.sequence).CopyTo(bytes, NetworkDef.HDR_SEQUENCE_OFFSET);
+        BitConverter.GetBytes(header.checksum).CopyTo(bytes, NetworkDef.HDR_CHECKSUM_OFFSET);
         return bytes;
     }
 
     private MessageHeader _ConstructHeader(byte[] buffer, int offset)
     {
         MessageHeader header = new MessageHeader();
-        header.length = BitConverter.ToUInt16(buffer, offset);
-        header.type = BitConverter.ToUInt16(buffer, offset + 2);
-        header.srcID = BitConverter.ToUInt32(buffer, offset + 4);
-        header.dstID = BitConverter.ToUInt32(buffer, offset + 8);
-        header.sequence = BitConverter.ToUInt32(buffer, offset + 12);
-        header.checksum = BitConverter.ToUInt32(buffer, offset + 16);
+        header.length = BitConverter.ToUInt16(buffer, offset + NetworkDef.HDR_LENGTH_OFFSET);
+        header.type = BitConverter.ToUInt16(buffer, offset + NetworkDef.HDR_TYPE_OFFSET);
+        header.srcID = BitConverter.ToUInt32(buffer, offset + NetworkDef.HDR_SRC_ID_OFFSET);
+        header.dstID = BitConverter.ToUInt32(buffer, offset + NetworkDef.HDR_DST_ID_OFFSET);
+        header.sequence = BitConverter.ToUInt32(buffer, offset + NetworkDef.HDR_SEQUENCE_OFFSET);
+        header.checksum = BitConverter.ToUInt32(buffer, offset + NetworkDef.HDR_CHECKSUM_OFFSET);
         return header;
     }
 

@@ -76,7 +76,7 @@ public class PathFinder
         }
 
         Ray ray = Camera.main.ScreenPointToRay(pickPos);
-        int layerMask = 1 << 12;
+        int layerMask = 1 << (int)Layers.SelectableModel;
         
         RaycastHit hit;
         if (Physics.Raycast(ray, out hit, Mathf.Infinity, layerMask))
@@ -99,7 +99,7 @@ public class PathFinder
         }
 
         Ray ray = Camera.main.ScreenPointToRay(pickPos);
-        int layerMask = 1 << 8;
+        int layerMask = 1 << (int)Layers.NavMesh;
         RaycastHit hit;
         if (Physics.Raycast(ray, out hit, 100.0f, layerMask))
         {

@@ -16,8 +16,8 @@ public class RealtimeShadowingLight : MonoBehaviour
             {
                 light.shadowStrength = ShadowStrength;
             }
-            // Limits the shadowing light to layers 10 and 11.
-            light.cullingMask = (1 << 10) | (1 << 11);
+            // Limits the shadowing light to the two real-time shadowed layers.
+            light.cullingMask = (1 << (int)Layers.RealTimeShadowed) | (1 << (int)Layers.RealTimeShadowedStatic);
         }
     }
 }

@@ -20,7 +20,7 @@ public class RealtimeShadowingLightEx : MonoBehaviour
             _light.intensity = RealtimeLight.intensity;
             _light.shadows = RealtimeLight.shadows;
             _light.shadowStrength = RealtimeLight.shadowStrength;
-            _light.cullingMask = (1 << 10) | (1 << 11);
+            _light.cullingMask = (1 << (int)Layers.RealTimeShadowed) | (1 << (int)Layers.RealTimeShadowedStatic);
             RealtimeLight.gameObject.SetActive(false);
         }
     }
