@@ -4,31 +4,31 @@ using UnityEngine;
 /// ratio.
 /// </summary>
 public class AutoResizeToFillScreen : MonoBehaviour {
-	float WIDTH = 960f;
-	float HEIGHT = 640f;
+	float WIDTH = Game.STD_SCREEN_WIDTH;
+	float HEIGHT = Game.STD_SCREEN_HEIGHT;
 	
 	// Use this for initialization
 	void Start ()
 	{
 
-		UITexture spriteUI = this.gameObject.GetComponent<UITexture>();
+		UITexture texture = this.gameObject.GetComponent<UITexture>();
 
 		
-		if(spriteUI != null)
+		if(texture != null)
 		{
-			spriteUI.width = (int)WIDTH;
-			spriteUI.height = (int)HEIGHT;
+			texture.width = (int)WIDTH;
+			texture.height = (int)HEIGHT;
 			
 			_SetGameObjectScaleToFillScreen(WIDTH, HEIGHT);
 		}
 		else
 		{
-			UISprite spriteUI1 = this.gameObject.GetComponent<UISprite>();
+			UISprite sprite = this.gameObject.GetComponent<UISprite>();
 			
-			if(spriteUI1 != null)
+			if(sprite != null)
 			{
-				spriteUI1.width = (int)WIDTH;
-				spriteUI1.height = (int)HEIGHT;	
+				sprite.width = (int)WIDTH;
+				sprite.height = (int)HEIGHT;	
 				_SetGameObjectScaleToFillScreen(WIDTH, HEIGHT);
 			}
 		}
@@ -37,9 +37,9 @@ public class AutoResizeToFillScreen : MonoBehaviour {
 	private void _SetGameObjectScaleToFillScreen(float width, float height)
 	{
 		float screenRatio = (float)Screen.width  / Screen.height;
-		float spriteRatio = (float)width / height;
+		float spriteRatio = width / height;
 		
-		float screenRatio2 = 3.0f / 2.0f;
+		float minRatio = 3.0f / 2.0f;
 		
 		float ratioScale = 1.0f;
 		if(screenRatio > spriteRatio)
@@ -49,10 +49,10 @@ public class AutoResizeToFillScreen : MonoBehaviour {
 			ratioScale = screenRatio / spriteRatio;	
 			this.gameObject.transform.localScale = new Vector3(ratioScale, 1.0f, 1.0f);
 		}
-		else if (screenRatio < screenRatio2)
+		else if (screenRatio < minRatio)
 		{
 			// A screen narrower than 3:2 stretches y. On a 4:3 screen, 1.5 / 1.333 gives 1.125.
-			ratioScale = screenRatio2 / screenRatio;	
+			ratioScale = minRatio / screenRatio;	
 			this.gameObject.transform.localScale = new Vector3(1.0f, ratioScale, 1.0f);
 		}
 	}

@@ -4,11 +4,11 @@ public class AutoScaleToFillBg : MonoBehaviour
 {
     void Start()
     {
-        UITexture spriteUI = this.gameObject.GetComponent<UITexture>();
-        if(spriteUI != null)
+        UITexture texture = this.gameObject.GetComponent<UITexture>();
+        if(texture != null)
         {
             float screenRatio = (float)Screen.width / Screen.height;
-            float imageRatio = (float)spriteUI.width / spriteUI.height;
+            float imageRatio = (float)texture.width / texture.height;
             float minRatio = 1.5f;
             float ratioScale = 1.0f;
             if (screenRatio > imageRatio)

@@ -37,10 +37,10 @@ public static class ChatSdkInterface
     private static string passWord;
 
     /// <summary>
-    /// Running counter put in each message's extra data as "level,name,id". Text increments before
-    /// use, so the first text gets 10001; audio increments after use.
+    /// Running counter put in each message's extra data as "level,name,id". Text and audio both
+    /// increment it before use, so the first message gets 10001.
     /// </summary>
-    private static  int CoroutineId = 10000;
+    private static  int MessageId = 10000;
 
     private static ChatMessageSender sender = new ChatMessageSender(7,60);
 
@@ -154,8 +154,8 @@ public static class ChatSdkInterface
     private static void SendAudio(string name, int level)
     {
 
-        CoroutineId++;
-        var str = level + "," + name + "," + CoroutineId;
+        MessageId++;
+        var str = level + "," + name + "," + MessageId;
         curAudioMessage.PutExtraData(System.Text.Encoding.UTF8.GetBytes(str));
         
         SendMsg(curAudioMessage);
@@ -168,8 +168,8 @@ public static class ChatSdkInterface
             GotyeRoom room = new GotyeRoom(long.Parse(roomId));
             GotyeMessage message = GotyeMessage.CreateTextMessage(room, text);
            
-            CoroutineId++;
-            var str = level + "," + name + "," + CoroutineId;
+            MessageId++;
+            var str = level + "," + name + "," + MessageId;
 
             message.PutExtraData(System.Text.Encoding.UTF8.GetBytes(str));
             SendMsg(message);
