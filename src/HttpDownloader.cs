@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class HttpDownloader : IDisposable
 {
-    private const int MAX_RETRY_NUMBER = 2; // the initial number, plus the number of retry.NUMBER
+    private const int MAX_RETRY_NUMBER = 2; // the initial attempt, plus the number of retries
     private WWW _www;
 
     public bool IsDone

@@ -100,7 +100,7 @@ public class InitializationSystem : Singleton<InitializationSystem>
 
         CurrentTooltip = connectingServerText + "(c)";
         ChatSdkInterface.SdkInit();
-        var gotyeMono = Game.Instance.gameObject.AddComponent<GotyeMonoBehaviour>();
+        Game.Instance.gameObject.AddComponent<GotyeMonoBehaviour>();
 
         CurrentTooltip = connectingServerText + "(d)";
         // Needs ServerVersion and ForceReinstallVersion from the entrance info, so it must run

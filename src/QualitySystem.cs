@@ -36,9 +36,7 @@ public class QualitySystem : Singleton<QualitySystem>
 	#region Internal
 	QualityLevel _GetPreferredQualityLevel()
 	{
-		var level = QualityLevel.Low;
-		level = QualityLevel.High;
-		return level;
+		return QualityLevel.High;
 	}
 	#endregion
 

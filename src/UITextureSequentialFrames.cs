@@ -114,11 +114,11 @@ public class UITextureSequentialFrames : MonoBehaviour
 
     private void _SetToFrame(int index)
     {
-        _uvRect.xMin = ((int)(index % XSize)) * _unitX;
+        _uvRect.xMin = (index % XSize) * _unitX;
         _uvRect.xMax = _uvRect.xMin + _unitX;
         // UV y is flipped so rows count from the top. On a 2×2 sheet, index 2 maps to x 0–0.5 and
         // y 0–0.5.
-        float v1 = (float)(index / XSize) * _unitY;
+        float v1 = (index / XSize) * _unitY;
         float v2 = v1 + _unitY;
         _uvRect.yMax = 1.0f - v1;
         _uvRect.yMin = 1.0f - v2;
