@@ -44,7 +44,7 @@ public class QualitySystem : Singleton<QualitySystem>
 	public void SetQualityLevel(QualityLevel quality)
 	{
 		// Only levels 0 and 1 are accepted, matching the length of FRAME_RATES.
-		if ((int)quality < 0 || (int)quality > 1)
+		if (quality < QualityLevel.Low || quality > QualityLevel.High)
 		{
 			Debug.LogError("Quality level is not supported!");
 			return;
